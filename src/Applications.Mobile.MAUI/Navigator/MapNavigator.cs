@@ -1,0 +1,23 @@
+using Applications.Mobile.MAUI.Messaging.Messages;
+using CommunityToolkit.Mvvm.Messaging;
+using System;
+using System.Web;
+
+namespace Applications.Mobile.MAUI.Navigator
+{
+	public class MapNavigator : INavigator
+	{
+        public bool Override => true;
+
+        public void Navigate(string url)
+		{
+			var uri = new Uri(url);
+			var argsx = HttpUtility.ParseQueryString(uri.Query);
+			double longitude = 0, latitude = 0;
+			double.TryParse(argsx["lat"], out latitude);
+			double.TryParse(argsx["long"], out longitude);
+			var google_map_url = $"https://www.google.com/maps/@?api=1&map_action=map&center={latitude},{longitude}";
+			WeakReferenceMessenger.Default.Send<ExternalBrowserOpenMessage>(new ExternalBrowserOpenMessage(google_map_url));
+		}
+	}
+}

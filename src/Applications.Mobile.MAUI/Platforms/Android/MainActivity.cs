@@ -1,0 +1,100 @@
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.Gms.Security;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using Applications.Mobile.MAUI.Messaging.Messages;
+using Applications.Mobile.MAUI.Session;
+using CommunityToolkit.Mvvm.Messaging;
+using Microsoft.Maui;
+using System;
+using System.Threading.Tasks;
+
+namespace Applications.Mobile.MAUI.Platforms.Android
+{
+    [Activity(
+    MainLauncher = true,
+       Theme = "@style/Maui.SplashTheme",
+       Label = "Track",
+       Exported = true,
+       NoHistory = false,
+       LaunchMode = LaunchMode.SingleTask,
+       HardwareAccelerated = true,
+       ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
+
+    [IntentFilter(
+       actions: new[] { Intent.ActionView },
+       Categories = new[] { Intent.CategoryDefault, Intent.CategoryBrowsable },
+       DataScheme = "trackapp")]
+
+    public class MainActivity : MauiAppCompatActivity
+    {
+		private static readonly string TAG = "X:" + typeof(MainActivity).Name;
+
+		protected override void OnNewIntent(Intent intent)
+        {
+            base.OnNewIntent(intent);
+
+            var data = intent?.Data;
+
+            if (data != null)
+            {
+                var result = data.Authority;
+                var user = data.Query;
+
+                if(user == null)
+                {
+                    WeakReferenceMessenger.Default.Send<OauthCancelMessage>(new OauthCancelMessage(string.Empty));
+                }
+                else if (result == null || result == "0")
+                {
+                    WeakReferenceMessenger.Default.Send<OauthCancelMessage>(new OauthCancelMessage(string.Empty));
+                }
+                else
+                {
+                    UserDescriptor userDescriptor = new UserDescriptor();
+                    userDescriptor.Init(result, user);
+                    WeakReferenceMessenger.Default.Send<UserDescriptorMessage>(new UserDescriptorMessage(userDescriptor));
+                }
+            }
+        }
+
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            AppDomain.CurrentDomain.UnhandledException += CurrentDomainOnUnhandledException;
+            TaskScheduler.UnobservedTaskException += TaskSchedulerOnUnobservedTaskException;
+            AndroidEnvironment.UnhandledExceptionRaiser += AndroidEnvironmentOnUnhandledException;
+
+            RequestWindowFeature(WindowFeatures.NoTitle);
+            base.OnCreate(savedInstanceState);
+
+            if ((int)global::Android.OS.Build.VERSION.SdkInt < 21 && Application != null)
+            {
+                var context = Application.ApplicationContext;
+                ProviderInstaller.InstallIfNeeded(context);
+
+                if (context != null)
+                    ProviderInstaller.InstallIfNeeded(context);
+            }
+        }
+
+        private void AndroidEnvironmentOnUnhandledException(object sender, RaiseThrowableEventArgs e)
+        {
+        }
+
+        private void TaskSchedulerOnUnobservedTaskException(object sender, UnobservedTaskExceptionEventArgs e)
+        {
+        }
+
+        private void CurrentDomainOnUnhandledException(object sender, UnhandledExceptionEventArgs e)
+        {
+        }
+
+        public override void OnBackPressed()
+        {
+			
+		}
+    }
+}

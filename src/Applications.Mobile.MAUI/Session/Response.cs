@@ -1,0 +1,11 @@
+using System;
+
+namespace Applications.Mobile.MAUI.Session
+{
+	public class Response<T>
+	{
+		public ResultType Type { get; set; }
+
+		public T Value { get; set; }
+	}
+}

@@ -1,0 +1,8 @@
+namespace Applications.Mobile.MAUI
+{
+    public interface IEnvironement
+    {
+        string GetStart();
+        string GetProductCode(string key);
+    }
+}

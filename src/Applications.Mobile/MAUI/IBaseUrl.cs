@@ -1,0 +1,7 @@
+namespace Applications.Mobile.MAUI.BaseUrl
+{
+    public interface IBaseUrl
+    {
+        string Get();
+    }
+}

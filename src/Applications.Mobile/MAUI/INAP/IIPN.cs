@@ -1,0 +1,7 @@
+namespace Applications.Mobile.MAUI.IAP
+{
+    public interface IIPN
+    {
+        bool Report(Payload payload);
+    }
+}

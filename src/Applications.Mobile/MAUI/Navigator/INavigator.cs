@@ -1,0 +1,8 @@
+namespace Applications.Mobile.MAUI.Navigator
+{
+    public interface INavigator
+    {
+        void Navigate(string url);
+        bool Override { get; }
+    }
+}

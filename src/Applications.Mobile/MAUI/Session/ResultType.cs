@@ -1,0 +1,10 @@
+namespace Applications.Mobile.MAUI.Session
+{
+    public enum ResultType
+    {
+        Redirect,
+        Notification,
+        Error,
+        None
+    }
+}

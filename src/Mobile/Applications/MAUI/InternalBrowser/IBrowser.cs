@@ -1,0 +1,10 @@
+namespace Applications.Mobile.MAUI.InternalBrowser
+{
+    public interface IBrowser
+    {
+        void Open(string url);
+        void Close();
+    }
+
+
+}
