@@ -1,7 +1,7 @@
 using System.Net;
 using System.Reflection;
 
-using Applications.Mobile.MAUI.Messaging.Messages;
+using static Applications.Mobile.MAUI.Messaging.Messages;
 using Applications.Mobile.MAUI.Navigator;
 
 using CommunityToolkit.Mvvm.Messaging;

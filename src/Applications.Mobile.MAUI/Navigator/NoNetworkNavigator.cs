@@ -1,4 +1,4 @@
-using Applications.Mobile.MAUI.Messaging.Messages;
+using static Applications.Mobile.MAUI.Messaging.Messages;
 using CommunityToolkit.Mvvm.Messaging;
 
 namespace Applications.Mobile.MAUI.Navigator

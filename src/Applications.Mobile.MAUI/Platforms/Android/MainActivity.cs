@@ -5,7 +5,7 @@ using Android.Gms.Security;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
-using Applications.Mobile.MAUI.Messaging.Messages;
+using static Applications.Mobile.MAUI.Messaging.Messages;
 using Applications.Mobile.MAUI.Session;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Maui;

@@ -8,7 +8,7 @@ namespace Applications.Mobile.MAUI.Platforms.Android.Impl
     /// <summary>
     /// Implementation of IBrowser for Android
     /// </summary>
-    public class Browser : IBrowser
+    public class Browser : InternalBrowser.IBrowser
     {
         public void Close()
         {
