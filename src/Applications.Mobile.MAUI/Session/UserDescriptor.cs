@@ -57,7 +57,7 @@ namespace Applications.Mobile.MAUI.Session
 
 		public string ToSafeUrl()
 		{
-			return JsonConvert.SerializeObject(this);
+			return Uri.EscapeDataString(JsonConvert.SerializeObject(this));
 		}
 	}
 }
