@@ -96,8 +96,8 @@ namespace Android.Net
             }
         }
 
-        // Decoded as getQuery() does; null when there is no query.
-        public string? Query
+        // As getEncodedQuery() gives it: not decoded; null when there is no query.
+        public string? EncodedQuery
         {
             get
             {
@@ -107,7 +107,7 @@ namespace Android.Net
                     return null;
                 }
                 var end = text.IndexOf('#', start);
-                return System.Uri.UnescapeDataString(end < 0 ? text.Substring(start + 1) : text.Substring(start + 1, end - start - 1));
+                return end < 0 ? text.Substring(start + 1) : text.Substring(start + 1, end - start - 1);
             }
         }
 

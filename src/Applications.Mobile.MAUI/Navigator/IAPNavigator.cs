@@ -23,7 +23,7 @@ namespace Applications.Mobile.MAUI.Navigator
 			var uri = new Uri(url);
 			var args = HttpUtility.ParseQueryString(uri.Query);
 
-			var code = _env.GetProductCode(args["id"]);
+			var code = _env.GetProductCode(args.GetValueOrDefault("id"));
 			await _billing.PurchaseItem(code, null);
 		}
 	}

@@ -14,8 +14,8 @@ namespace Applications.Mobile.MAUI.Navigator
 			var uri = new Uri(url);
 			var argsx = HttpUtility.ParseQueryString(uri.Query);
 			double longitude = 0, latitude = 0;
-			double.TryParse(argsx["lat"], out latitude);
-			double.TryParse(argsx["long"], out longitude);
+			double.TryParse(argsx.GetValueOrDefault("lat"), out latitude);
+			double.TryParse(argsx.GetValueOrDefault("long"), out longitude);
 			var google_map_url = $"https://www.google.com/maps/@?api=1&map_action=map&center={latitude},{longitude}";
 			WeakReferenceMessenger.Default.Send<ExternalBrowserOpenMessage>(new ExternalBrowserOpenMessage(google_map_url));
 		}

@@ -16,9 +16,9 @@ namespace Applications.Mobile.MAUI.Navigator
 				Console.WriteLine($"[DEBUG] PreferenceNavigator: Received URL: {url}");
 				var uri = new Uri(url);
 				var args = HttpUtility.ParseQueryString(uri.Query);
-				var key = args["key"];
-				var value = args["value"];
-				var remove = args["remove"];
+				var key = args.GetValueOrDefault("key");
+				var value = args.GetValueOrDefault("value");
+				var remove = args.GetValueOrDefault("remove");
 
 				Console.WriteLine($"[DEBUG] PreferenceNavigator: key={key}, value={value}, remove={remove}");
 

@@ -38,9 +38,9 @@ namespace Applications.Mobile.MAUI.Navigator
                 var uri = new Uri(url);
                 var args = HttpUtility.ParseQueryString(uri.Query);
                 var target = args["target"];
-                var type = args["type"] == "post" ? "post" : "get";
+                var type = args.GetValueOrDefault("type") == "post" ? "post" : "get";
                 var postData = args.ContainsKey("data") ? args["data"] : "";
-                var callback = args["callback"];
+                var callback = args.GetValueOrDefault("callback");
 
                 string res = string.Empty;
 

@@ -26,6 +26,7 @@ namespace Applications.Mobile.MAUI.Session
 
 			var exp = false;
 			var trial = true;
+			Trial = trial;
 
 			var nvc = HttpUtility.ParseQueryString(query);
 

@@ -42,7 +42,7 @@ namespace Applications.Mobile.MAUI.Platforms.Android
             if (data != null)
             {
                 var result = data.Authority;
-                var user = data.Query;
+                var user = data.EncodedQuery;
 
                 if(user == null)
                 {
