@@ -110,7 +110,7 @@ namespace Microsoft.Maui.Controls
                     var next = Regex.Match(html.Html ?? string.Empty, "location\\.replace\\(\"([^\"]*)\"\\)");
                     if (next.Success)
                     {
-                        Follow(new Uri(new Uri(html.BaseUrl ?? "about:blank"), next.Groups[1].Value).AbsoluteUri);
+                        Follow(new Uri(new Uri(html.BaseUrl!), next.Groups[1].Value).AbsoluteUri);
                     }
                     else
                     {
