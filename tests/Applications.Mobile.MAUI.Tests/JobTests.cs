@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -181,11 +182,27 @@ namespace Applications.Mobile.MAUI.Tests
         }
 
         [Theory]
-        [InlineData("lat=48.8584&long=2.2945", "48.8584,2.2945")]
-        [InlineData("lat=51.5", "51.5,0")]
-        public void MapOpensGoogleMapsAtThePoint(string query, string center)
+        [InlineData("lat=48.8584&long=2.2945", "48.8584,2.2945", false)]
+        [InlineData("lat=51.5", "51.5,0", false)]
+        [InlineData("lat=-33.8568&long=151.2153", "-33.8568,151.2153", true)]
+        public void MapOpensGoogleMapsAtThePoint(string query, string center, bool commaDecimals)
         {
-            Start().Tap("trackapp://map?" + query);
+            var culture = CultureInfo.CurrentCulture;
+            if (commaDecimals)
+            {
+                // A phone set to a language that writes 1.234,5
+                var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+                (comma.NumberFormat.NumberDecimalSeparator, comma.NumberFormat.NumberGroupSeparator) = (",", ".");
+                CultureInfo.CurrentCulture = comma;
+            }
+            try
+            {
+                Start().Tap("trackapp://map?" + query);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
             Assert.Equal("https://www.google.com/maps/@?api=1&map_action=map&center=" + center, Assert.Single(Shown("browser")));
         }
 

@@ -1,6 +1,7 @@
 using static Applications.Mobile.MAUI.Messaging.Messages;
 using CommunityToolkit.Mvvm.Messaging;
 using System;
+using System.Globalization;
 using System.Web;
 
 namespace Applications.Mobile.MAUI.Navigator
@@ -14,9 +15,9 @@ namespace Applications.Mobile.MAUI.Navigator
 			var uri = new Uri(url);
 			var argsx = HttpUtility.ParseQueryString(uri.Query);
 			double longitude = 0, latitude = 0;
-			double.TryParse(argsx.GetValueOrDefault("lat"), out latitude);
-			double.TryParse(argsx.GetValueOrDefault("long"), out longitude);
-			var google_map_url = $"https://www.google.com/maps/@?api=1&map_action=map&center={latitude},{longitude}";
+			double.TryParse(argsx.GetValueOrDefault("lat"), NumberStyles.Float, CultureInfo.InvariantCulture, out latitude);
+			double.TryParse(argsx.GetValueOrDefault("long"), NumberStyles.Float, CultureInfo.InvariantCulture, out longitude);
+			var google_map_url = FormattableString.Invariant($"https://www.google.com/maps/@?api=1&map_action=map&center={latitude},{longitude}");
 			WeakReferenceMessenger.Default.Send<ExternalBrowserOpenMessage>(new ExternalBrowserOpenMessage(google_map_url));
 		}
 	}
