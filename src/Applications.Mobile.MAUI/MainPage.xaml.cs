@@ -78,8 +78,8 @@ namespace Applications.Mobile.MAUI
             WeakReferenceMessenger.Default.Register<MailToMessage>(this, (recipient, message) =>
             {
                 Uri uri = new Uri(WebUtility.UrlDecode(JsonConvert.DeserializeObject<NavigatorInstructions>(message.Value.Value).Value));
-                var alluri = HttpUtility.ParseQueryString(uri.Query);
-                List<string> to = new List<string>() { alluri["to"] };
+                var args = HttpUtility.ParseQueryString(uri.Query);
+                List<string> to = new List<string>() { args["to"] };
                 _mailTo.Create(to, null, null, null, null);
             });
             WeakReferenceMessenger.Default.Register<ErrorMessage>(this, (recipient, message) => Error(message.Value));
@@ -197,17 +197,17 @@ namespace Applications.Mobile.MAUI
             System.Console.WriteLine($"[TRACK_DEBUG] _hasTriggeredSubscriptionPopup={_hasTriggeredSubscriptionPopup}");
 
             // Check and trigger trial popup from C# side
-            var trialPromptShownInNav = Microsoft.Maui.Storage.Preferences.Get("trialPromptShown", string.Empty);
-            System.Console.WriteLine($"[DEBUG] MainPage: Checking trial popup - trialPromptShown preference = '{trialPromptShownInNav}'");
+            var trialPromptShown = Microsoft.Maui.Storage.Preferences.Get("trialPromptShown", string.Empty);
+            System.Console.WriteLine($"[DEBUG] MainPage: Checking trial popup - trialPromptShown preference = '{trialPromptShown}'");
             System.Console.WriteLine($"[DEBUG] MainPage: Current URL = '{e.Url}'");
             
             // Only trigger popup on internal pages, not on landing/external pages
-                        var isInternalPageNav = !string.IsNullOrEmpty(e.Url) && e.Url.Contains("internal.html");
+                        var isInternalPage = !string.IsNullOrEmpty(e.Url) && e.Url.Contains("internal.html");
             
             if (e.Result == WebNavigationResult.Success && 
                 !_hasTriggeredSubscriptionPopup && 
-                string.IsNullOrEmpty(trialPromptShownInNav) &&
-                isInternalPageNav)
+                string.IsNullOrEmpty(trialPromptShown) &&
+                isInternalPage)
             {
                 System.Console.WriteLine("[DEBUG] MainPage: Conditions met for subscription popup trigger from C# side (internal page)");
                 _hasTriggeredSubscriptionPopup = true;
@@ -219,11 +219,11 @@ namespace Applications.Mobile.MAUI
                 try
                 {
                     // Use the trial product code directly from environment
-                    var productCodeNav = _environement.GetProductCode("premium.monthly.trial_cc");
-                    System.Console.WriteLine($"[DEBUG] MainPage: Triggering subscription popup with product code: {productCodeNav}");
+                    var productCode = _environement.GetProductCode("premium.monthly.trial_cc");
+                    System.Console.WriteLine($"[DEBUG] MainPage: Triggering subscription popup with product code: {productCode}");
                     
                     // Call PurchaseItem directly from C# - this will show the IAP sheet
-                    await _billing.PurchaseItem(productCodeNav, null);
+                    await _billing.PurchaseItem(productCode, null);
                     
                     System.Console.WriteLine("[DEBUG] MainPage: Subscription popup triggered successfully");
                 }
@@ -238,8 +238,8 @@ namespace Applications.Mobile.MAUI
                 System.Console.WriteLine($"[DEBUG] MainPage: Subscription popup not triggered. Reasons:");
                 System.Console.WriteLine($"[DEBUG] MainPage:   - Success: {e.Result == WebNavigationResult.Success}");
                 System.Console.WriteLine($"[DEBUG] MainPage:   - Not already triggered (local): {!_hasTriggeredSubscriptionPopup}");
-                System.Console.WriteLine($"[DEBUG] MainPage:   - Not already triggered (persistent): {string.IsNullOrEmpty(trialPromptShownInNav)}");
-                System.Console.WriteLine($"[DEBUG] MainPage:   - Is internal page: {isInternalPageNav}");
+                System.Console.WriteLine($"[DEBUG] MainPage:   - Not already triggered (persistent): {string.IsNullOrEmpty(trialPromptShown)}");
+                System.Console.WriteLine($"[DEBUG] MainPage:   - Is internal page: {isInternalPage}");
             }
         }
 

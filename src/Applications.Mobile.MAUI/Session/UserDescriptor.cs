@@ -20,9 +20,9 @@ namespace Applications.Mobile.MAUI.Session
 
 		public void Init(string id, string query)
 		{
-			Guid uif = Guid.Empty;
-			Guid.TryParse(id, out uif);
-			UserId = uif;
+			Guid userId = Guid.Empty;
+			Guid.TryParse(id, out userId);
+			UserId = userId;
 
 			var exp = false;
 			var trial = true;

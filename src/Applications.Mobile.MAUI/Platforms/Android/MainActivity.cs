@@ -41,21 +41,21 @@ namespace Applications.Mobile.MAUI.Platforms.Android
 
             if (data != null)
             {
-                var result = data.Authority;
-                var user = data.EncodedQuery;
+                var userId = data.Authority;
+                var query = data.EncodedQuery;
 
-                if(user == null)
+                if(query == null)
                 {
                     WeakReferenceMessenger.Default.Send<OauthCancelMessage>(new OauthCancelMessage(string.Empty));
                 }
-                else if (result == null || result == "0")
+                else if (userId == null || userId == "0")
                 {
                     WeakReferenceMessenger.Default.Send<OauthCancelMessage>(new OauthCancelMessage(string.Empty));
                 }
                 else
                 {
                     UserDescriptor userDescriptor = new UserDescriptor();
-                    userDescriptor.Init(result, user);
+                    userDescriptor.Init(userId, query);
                     WeakReferenceMessenger.Default.Send<UserDescriptorMessage>(new UserDescriptorMessage(userDescriptor));
                 }
             }

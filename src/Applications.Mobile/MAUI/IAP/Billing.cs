@@ -23,9 +23,9 @@ namespace Applications.Mobile.MAUI.IAP
             
             try
             {
-                bool b = await billing.ConnectAsync();
+                bool connected = await billing.ConnectAsync();
                 
-                if (!b)
+                if (!connected)
                 {
                     return false;
                 }

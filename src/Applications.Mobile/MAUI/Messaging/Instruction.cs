@@ -3,7 +3,7 @@ namespace Applications.Mobile.MAUI.Messaging
     public class Instruction
     {
         public const string IAPFail = "IAPFail";
-        public const string IAPSuceess = "IAPSuccess";
+        public const string IAPSuccess = "IAPSuccess";
         public const string ExternalBrowserOpen = "ExternalLogin";
         public const string ExternalBrowserReturn = "ExternalReturn";
         public const string OauthCancel = "OauthCancel";

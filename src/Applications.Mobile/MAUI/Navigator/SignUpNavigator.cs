@@ -14,8 +14,8 @@ namespace Applications.Mobile.MAUI.Navigator
 
         public void Navigate(string url)
         {
-            Uri _url = new Uri(url);
-            Dictionary<string, string> queryString = HttpUtility.ParseQueryString(_url.Query);
+            Uri uri = new Uri(url);
+            Dictionary<string, string> queryString = HttpUtility.ParseQueryString(uri.Query);
 
             TimeSpan offset = DateTimeOffset.Now.Offset;
 

@@ -13,8 +13,8 @@ namespace Applications.Mobile.MAUI.Navigator
 
         public void Navigate(string url)
         {
-            Uri _url = new Uri(url);
-            Dictionary<string, string> queryString = HttpUtility.ParseQueryString(_url.Query);
+            Uri uri = new Uri(url);
+            Dictionary<string, string> queryString = HttpUtility.ParseQueryString(uri.Query);
             string anchor = string.Empty;
 
             if (queryString.ContainsKey("anchor"))
@@ -22,8 +22,8 @@ namespace Applications.Mobile.MAUI.Navigator
                 anchor = $"%23{queryString["anchor"]}";
             }
 
-            _url = new Uri($"https://www.service.example/Landing/ExtensionSuccess/{Session.Session.Instance.Key.UserId}?t=/Subscribe%3Fm%3D{RegisteredNavigator.GetPlatformName()}{anchor}");
-            WeakReferenceMessenger.Default.Send(new ExternalBrowserOpenMessage(_url.ToString()));
+            uri = new Uri($"https://www.service.example/Landing/ExtensionSuccess/{Session.Session.Instance.Key.UserId}?t=/Subscribe%3Fm%3D{RegisteredNavigator.GetPlatformName()}{anchor}");
+            WeakReferenceMessenger.Default.Send(new ExternalBrowserOpenMessage(uri.ToString()));
         }
     }
 }
