@@ -70,7 +70,7 @@ namespace Applications.Mobile.MAUI.Platforms.Android
             RequestWindowFeature(WindowFeatures.NoTitle);
             base.OnCreate(savedInstanceState);
 
-            if ((int)global::Android.OS.Build.VERSION.SdkInt < 21 && Application != null)
+            if (global::Android.OS.Build.VERSION.SdkInt < BuildVersionCodes.Lollipop && Application != null)
             {
                 var context = Application.ApplicationContext;
                 ProviderInstaller.InstallIfNeeded(context);
