@@ -28,31 +28,31 @@ namespace Applications.Mobile.MAUI.Session
 			var trial = true;
 			Trial = trial;
 
-			var nvc = HttpUtility.ParseQueryString(query);
+			var args = HttpUtility.ParseQueryString(query);
 
-			if(nvc.ContainsKey("start"))
+			if(args.ContainsKey("start"))
 			{
-				Start = nvc["start"];
+				Start = args["start"];
 			}
 
-			if (nvc.ContainsKey("expired") && bool.TryParse(nvc["expired"], out exp))
+			if (args.ContainsKey("expired") && bool.TryParse(args["expired"], out exp))
 			{
 				Expired = exp;
 			}
 
-			if (nvc.ContainsKey("trial") && bool.TryParse(nvc["trial"], out trial))
+			if (args.ContainsKey("trial") && bool.TryParse(args["trial"], out trial))
 			{
 				Trial = trial;
 			}
 
-			if(nvc.ContainsKey("display"))
+			if(args.ContainsKey("display"))
 			{
-				DisplayName = nvc["display"];
+				DisplayName = args["display"];
 			}
 
-			if (nvc.ContainsKey("email"))
+			if (args.ContainsKey("email"))
 			{
-				Email = nvc["email"];
+				Email = args["email"];
 			}
 		}
 
